@@ -1638,7 +1638,7 @@ namespace AtlasNebula
             using (GraphicsPath gp = Theme.Round(r, r.Height / 2))
             {
                 if (enabled && primary)
-                    using (LinearGradientBrush b = new LinearGradientBrush(r, Theme.A(Theme.Cyan, pressed ? 160 : hover ? 240 : 210), Theme.A(Theme.Violet, pressed ? 160 : hover ? 245 : 215), 0))
+                    using (LinearGradientBrush b = new LinearGradientBrush(r, Theme.A(Theme.Cyan, pressed ? 160 : hover ? 240 : 210), Theme.A(Theme.Violet, pressed ? 160 : hover ? 245 : 215), 0f))
                         g.FillPath(b, gp);
                 else { using (SolidBrush b = new SolidBrush(Color.FromArgb(120, 30, 34, 70))) g.FillPath(b, gp); }
                 using (Pen p = new Pen(Theme.A(enabled ? Theme.Cyan : Theme.Dim, 120), P(1))) g.DrawPath(p, gp);

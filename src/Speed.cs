@@ -11,9 +11,4 @@ namespace AtlasNebula
     /// Row severity; SsdHealth compares by equality, not by enum order.
     /// </summary>
     enum Level { None, Info, Good, Warn, Bad }
-
-    /// <summary>
-    /// Kinds of row a section can hold.
-    /// </summary>
-    enum RowKind { KV, Bar, Header, Note, Live }
 }

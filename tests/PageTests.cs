@@ -1,0 +1,11 @@
+using System;
+using Xunit;
+
+namespace AtlasNebula.Tests
+{
+    public class PageTests
+    {
+        [Fact]
+        public void Smoke() { Assert.True(true); }
+    }
+}
