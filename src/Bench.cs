@@ -101,7 +101,6 @@ namespace AtlasNebula
                 }
                 foreach (Thread t in ts) t.Join();
                 double points = rounds * threads / sw.Elapsed.TotalSeconds * 10;
-                if (double.IsNaN(sink)) points = 0;
                 it.Finish(Fmt.Num(points, "#,0"), Level.Good);
             }
             catch { it.Fail("b_error"); }
@@ -212,8 +211,8 @@ namespace AtlasNebula
         {
             switch (it.Key)
             {
-                case "cpu1": Cpu(it, 1, 400); break;
-                case "cpun": Cpu(it, Environment.ProcessorCount, 400); break;
+                case "cpu1": Cpu(it, 1, 2000); break;
+                case "cpun": Cpu(it, Environment.ProcessorCount, 2000); break;
                 case "ram": Ram(it, 256, 16); break;
                 case "memtest":
                     double kb;

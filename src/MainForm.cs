@@ -54,7 +54,7 @@ namespace AtlasNebula
             ClientSize = new Size(Math.Min((int)(1280 * scale), wa.Width - 40), Math.Min((int)(900 * scale), wa.Height - 60));
             MinimumSize = new Size(420, 400);
             scrollBar.Dock = DockStyle.Right;
-            scrollBar.Scroll += (s, e) => Invalidate();
+            scrollBar.ValueChanged += (s, e) => Invalidate();
             Controls.Add(scrollBar);
             tick.Tick += OnTick;
             fast.Tick += (s, e) => { if (scanning || speed.Running || bench.Busy) Invalidate(); };

@@ -23,7 +23,7 @@ namespace AtlasNebula
             double slots = Collector.Q("SELECT MemoryDevices FROM Win32_PhysicalMemoryArray").Sum(a => Math.Max(0, Collector.D(a, "MemoryDevices")));
             ManagementObject os = Collector.Q("SELECT TotalVisibleMemorySize, FreePhysicalMemory FROM Win32_OperatingSystem").FirstOrDefault();
             double total = mods.Sum(m => Math.Max(0, Collector.D(m, "Capacity")));
-            if (total <= 0) total = Math.Max(0, Collector.D(Collector.Q("SELECT TotalPhysicalMemory FROM Win32_ComputerSystem").FirstOrDefault() ?? new ManagementObject(), "TotalPhysicalMemory"));
+            if (total <= 0) double.TryParse(Collector.Q0("SELECT TotalPhysicalMemory FROM Win32_ComputerSystem"), out total);
             s.KV(Loc.K("capacity"), Fmt.Size(total));
             if (os != null)
             {
