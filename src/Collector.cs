@@ -269,7 +269,8 @@ namespace AtlasNebula
                 if (status != null && !status.Equals("OK", StringComparison.OrdinalIgnoreCase))
                     r.Issues.Add(new Issue { Text = Loc.K("iss_disk_status", model, status), Penalty = 10, Level = Level.Warn });
                 if (fails || health == 2) lv = Level.Bad;
-                if (lv == Level.Bad) r.Issues.Add(new Issue { Text = Loc.K("iss_disk_bad", model), Penalty = 30, Level = Level.Bad });
+                // A predicted failure has an issue of its own.
+                if (lv == Level.Bad && !fails) r.Issues.Add(new Issue { Text = Loc.K("iss_disk_bad", model), Penalty = 25, Level = Level.Bad });
                 if (lv > worst) worst = lv;
 
                 s.Header(model, Loc.K(lv == Level.Bad ? "failing" : lv == Level.Warn ? "warning" : h != null ? "healthy" : "b_ok"), lv);

@@ -106,7 +106,40 @@ namespace AtlasNebula.Tests
                 Assert.Equal(Loc.T("failing"), s.Rows[0].Badge);
                 Assert.Contains(r.Issues, i => i.Text == Loc.T("iss_full", "C:"));
                 Assert.Contains(s.Rows, w => w.Kind == RowKind.Bar && w.Label == "C:" && w.Percent == 96);
-                Assert.True(r.Score(true) < 50);
+                Assert.Equal(100 - 40 - 5, r.Score(true));
+            }
+        }
+
+        [Fact]
+        public void SsdHealth_ReadsTheDrivesThroughKernel32_AndFailingOnesLowerTheScore()
+        {
+            using (Machine m = Machine.Laptop())
+            {
+                Report r = Scan();
+                Assert.Equal(Loc.T("h_nodata_b"), Sec(r, "sec_ssd").Badge);
+                m.File("drives/PhysicalDrive0.txt", "type = nvme\ntemperature_k = 313\npercent_used = 6\npower_on_hours = 4000");
+                r = Scan();
+                Section s = Sec(r, "sec_ssd");
+                Assert.Equal(Loc.T("healthy"), s.Rows[0].Badge);
+                Assert.Equal("94% left", s.Rows[1].Value);
+                Assert.Contains(r.Sensors, x => x.Kind == "disk" && Math.Round(x.Static) == 40);
+                Assert.Contains("4,000 h", Val(Sec(r, "sec_orig"), "or_disk"));   // the disk age that Origin weighs
+                int score = r.Score(true);
+
+                m.File("drives/PhysicalDrive0.txt", "type = nvme\ncritical_warning = 4\npercent_used = 6");
+                r = Scan();
+                Assert.Equal(Loc.T("failing"), Sec(r, "sec_ssd").Rows[0].Badge);
+                Assert.Equal(Loc.T("failing"), Sec(r, "sec_disk").Rows[0].Badge);
+                Assert.Contains(r.Issues, i => i.Text == Loc.T("iss_ssd_crit", "Acme NVMe 512", Loc.T("cw_rel")));
+                Assert.True(r.Score(true) < score);
+
+                // An ATA drive whose attribute fell to its threshold.
+                m.File("wmi/root/Microsoft/Windows/Storage/MSFT_PhysicalDisk.txt", "DeviceId = 0\nMediaType : uint16 = 4\nBusType : uint16 = 11")
+                 .File("drives/PhysicalDrive0.txt", "type = ata\nattr = 5 100 100 10 0\nattr = 9 100 100 0 1200\nattr = 202 5 5 10 95");
+                r = Scan();
+                Assert.Equal(Loc.T("failing"), Sec(r, "sec_ssd").Rows[0].Badge);
+                Assert.Contains(Sec(r, "sec_ssd").Rows, w => w.Label == "202  Percent Lifetime Remaining" && w.Level == Level.Bad);
+                Assert.Contains(r.Issues, i => i.Text == Loc.T("iss_disk_bad", "Acme NVMe 512"));
             }
         }
 
