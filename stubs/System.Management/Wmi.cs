@@ -42,7 +42,6 @@ namespace System.Management
     public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         internal readonly List<ManagementObject> Items = new List<ManagementObject>();
-        public int Count { get { return Items.Count; } }
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
         public void Dispose() { }
     }
