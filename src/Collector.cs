@@ -85,9 +85,13 @@ namespace AtlasNebula
             r.NvidiaSmi = Sensors.NvidiaSmi();
             r.Cores.AddRange(Topology.Read());
 
+            // Read once: the processor and graphics cards and the temperatures all use them.
+            Dictionary<string, double> zones = Sensors.ThermalZones();
+            List<GpuLive> nvidia = Sensors.QueryNvidia(r.NvidiaSmi);
+
             stage("st_system"); SystemInfo(r);
-            stage("st_cpu"); Cpu(r);
-            stage("st_gpu"); Gpu(r);
+            stage("st_cpu"); Cpu(r, zones);
+            stage("st_gpu"); Gpu(r, nvidia);
             stage("st_ram"); Ram.Build(r);
             stage("st_disk"); Disks(r);
             stage("st_bat"); Battery(r);
@@ -95,7 +99,7 @@ namespace AtlasNebula
             stage("st_os"); Os(r);
             stage("st_mon"); Monitors(r);
             stage("st_net"); Network(r);
-            stage("st_temps"); Temps(r);
+            stage("st_temps"); Temps(r, zones, nvidia);
             // Origin weighs what the stages above found, so it comes last.
             Section orig = Origin.Build(r);
             if (orig != null) r.Sections.Add(orig);
@@ -127,7 +131,7 @@ namespace AtlasNebula
 
         // ---------------------------------------------------------------- processor
 
-        private static void Cpu(Report r)
+        private static void Cpu(Report r, Dictionary<string, double> zones)
         {
             List<ManagementObject> cpus = Q("SELECT Name, NumberOfCores, NumberOfLogicalProcessors, MaxClockSpeed, L2CacheSize, L3CacheSize, SocketDesignation, Architecture, VirtualizationFirmwareEnabled, LoadPercentage FROM Win32_Processor");
             Section s = new Section(Loc.K("sec_cpu"), "cpu");
@@ -156,7 +160,7 @@ namespace AtlasNebula
                 if (load >= 0) s.Bar(Loc.K("load"), Fmt.Pct(load), load, load >= 90 ? Level.Warn : Level.Info);
             }
             // The hottest processor zone at scan time.
-            double hot = Sensors.ThermalZones().Where(z => Sensors.ZoneLabel(z.Key) == Loc.K("tz_cpu")).Select(z => z.Value).DefaultIfEmpty(-1).Max();
+            double hot = zones.Where(z => Sensors.ZoneLabel(z.Key) == Loc.K("tz_cpu")).Select(z => z.Value).DefaultIfEmpty(-1).Max();
             if (hot > 0)
             {
                 Level lv = hot >= 90 ? Level.Bad : hot >= 75 ? Level.Warn : Level.Good;
@@ -173,11 +177,10 @@ namespace AtlasNebula
 
         // ---------------------------------------------------------------- graphics
 
-        private static void Gpu(Report r)
+        private static void Gpu(Report r, List<GpuLive> nv)
         {
             Section s = new Section(Loc.K("sec_gpu"), "gpu");
             List<ManagementObject> vcs = Q("SELECT Name, AdapterRAM, AdapterCompatibility, CurrentHorizontalResolution, CurrentVerticalResolution, CurrentRefreshRate, DriverVersion, Status FROM Win32_VideoController");
-            List<GpuLive> nv = Sensors.QueryNvidia(r.NvidiaSmi);
             string dedicated = null, integrated = null;
             if (vcs.Count > 1) { s.Badge = Loc.K("pcs", vcs.Count); s.BadgeLevel = Level.Info; }
             foreach (ManagementObject v in vcs)
@@ -287,9 +290,9 @@ namespace AtlasNebula
                     if (h.TempC >= 70) r.Issues.Add(new Issue { Text = Loc.K("iss_disk_hot", model, Loc.N(h.TempC, "0")), Penalty = 10, Level = Level.Warn });
                 }
                 if (h != null && h.PowerOnHours > 0) s.KV(Loc.K("poh"), Fmt.Hours((long)h.PowerOnHours));
-                if (h != null && h.PercentUsed >= 0)
+                double left = h != null && h.PercentUsed >= 0 ? Math.Max(0, 100 - Math.Min(100, h.PercentUsed)) : -1;
+                if (left >= 0)
                 {
-                    double left = Math.Max(0, 100 - Math.Min(100, h.PercentUsed));
                     if (left <= 10) r.Issues.Add(new Issue { Text = Loc.K("iss_ssd_dead", model, Fmt.Pct(left)), Penalty = 25, Level = Level.Bad });
                     else if (left <= 30) r.Issues.Add(new Issue { Text = Loc.K("iss_ssd_low", model, Fmt.Pct(left)), Penalty = 8, Level = Level.Warn });
                 }
@@ -314,7 +317,7 @@ namespace AtlasNebula
                 }
                 sums.Add(Fmt.DiskSize(size) + (type != null ? " " + type : ""));
                 lis.Add(model + " " + Fmt.DiskSize(size) + " (" + Loc.K(lv == Level.Bad ? "li_bad" : lv == Level.Warn ? "li_warn" : "li_ok")
-                    + (h != null && h.PercentUsed >= 0 ? ", " + Loc.K("li_life", Fmt.Pct(Math.Max(0, 100 - Math.Min(100, h.PercentUsed)))) : "") + ")");
+                    + (left >= 0 ? ", " + Loc.K("li_life", Fmt.Pct(left)) : "") + ")");
             }
             if (!anyHealth && !r.IsAdmin) s.Note(Loc.K("admin_disk"));
             r.Sections.Add(s);
@@ -350,10 +353,11 @@ namespace AtlasNebula
             double cycles = cc == null ? -1 : D(cc, "CycleCount");
             double health = design > 0 && full > 0 ? Math.Min(100, full * 100 / design) : -1;
             Level lv = health < 0 ? Level.Info : health >= 80 ? Level.Good : health >= 60 ? Level.Warn : Level.Bad;
-            s.Header(S(b, "Name") ?? Loc.K("battery"), health < 0 ? null : Loc.K(health >= 80 ? "bat_good" : health >= 60 ? "bat_worn" : "bat_replace"), lv);
+            string badge = health < 0 ? null : Loc.K(health >= 80 ? "bat_good" : health >= 60 ? "bat_worn" : "bat_replace");
+            s.Header(S(b, "Name") ?? Loc.K("battery"), badge, lv);
             if (health >= 0)
             {
-                s.Badge = Loc.K(health >= 80 ? "bat_good" : health >= 60 ? "bat_worn" : "bat_replace"); s.BadgeLevel = lv;
+                s.Badge = badge; s.BadgeLevel = lv;
                 s.Bar(Loc.K("bat_health"), health >= 98 ? Loc.K("like_new", Fmt.Pct(health)) : Fmt.Pct(health), health, lv);
                 s.KV(Loc.K("wear"), Fmt.Pct(100 - health));
                 if (health < 50) r.Issues.Add(new Issue { Text = Loc.K("iss_bat_bad", Fmt.Pct(health)), Penalty = 20, Level = Level.Bad, LaptopOnly = true });
@@ -508,11 +512,10 @@ namespace AtlasNebula
 
         // ---------------------------------------------------------------- temperatures
 
-        private static void Temps(Report r)
+        private static void Temps(Report r, Dictionary<string, double> zones, List<GpuLive> gpus)
         {
-            foreach (KeyValuePair<string, double> z in Sensors.ThermalZones())
+            foreach (KeyValuePair<string, double> z in zones)
                 r.Sensors.Add(new SensorInfo { Key = "zone:" + z.Key, Label = Sensors.ZoneLabel(z.Key), Kind = "zone", Static = z.Value });
-            List<GpuLive> gpus = Sensors.QueryNvidia(r.NvidiaSmi);
             for (int i = 0; i < gpus.Count; i++)
                 r.Sensors.Add(new SensorInfo { Key = "gpu:" + i, Label = gpus[i].Name, Kind = "gpu", Static = gpus[i].Temp });
             Section s = new Section(Loc.K("sec_temps"), "temp");
