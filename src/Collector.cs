@@ -59,6 +59,11 @@ namespace AtlasNebula
         {
             try { object v = o[p]; return v == null ? -1 : Convert.ToDouble(v); } catch { return -1; }
         }
+        /// <summary>An array property, or null when it is missing or not an array.</summary>
+        internal static Array A(ManagementObject o, string p)
+        {
+            try { return o[p] as Array; } catch { return null; }
+        }
         internal static DateTime? Dmtf(ManagementObject o, string p)
         {
             string s = S(o, p);
@@ -110,7 +115,7 @@ namespace AtlasNebula
 
         private static void SystemInfo(Report r)
         {
-            ManagementObject cs = Q("SELECT Manufacturer, Model, PCSystemType, Name, UserName FROM Win32_ComputerSystem").FirstOrDefault();
+            ManagementObject cs = Q("SELECT Manufacturer, Model, PCSystemType FROM Win32_ComputerSystem").FirstOrDefault();
             if (cs != null)
             {
                 string man = S(cs, "Manufacturer"), model = S(cs, "Model");
@@ -122,8 +127,7 @@ namespace AtlasNebula
             int[] mobile = { 8, 9, 10, 11, 14, 30, 31, 32 };
             foreach (ManagementObject e in Q("SELECT ChassisTypes FROM Win32_SystemEnclosure"))
             {
-                Array types = null;
-                try { types = e["ChassisTypes"] as Array; } catch { }
+                Array types = A(e, "ChassisTypes");
                 if (types != null && types.Cast<object>().Any(t => mobile.Contains(Convert.ToInt32(t)))) r.IsLaptop = true;
             }
             r.HasBattery = Q("SELECT Name FROM Win32_Battery").Count > 0;
@@ -438,8 +442,7 @@ namespace AtlasNebula
 
         private static string Chars(ManagementObject o, string p)
         {
-            Array a = null;
-            try { a = o[p] as Array; } catch { }
+            Array a = A(o, p);
             if (a == null) return null;
             string s = new string(a.Cast<object>().Select(x => (char)Convert.ToInt32(x)).TakeWhile(c => c != '\0').ToArray()).Trim();
             return s.Length > 0 ? s : null;
@@ -501,8 +504,7 @@ namespace AtlasNebula
                 double bps = D(n, "Speed");
                 if (up && bps > 0 && bps < 1e13) s.KV(Loc.K("link_speed"), bps >= 1e9 ? Fmt.Unit(bps / 1e9, "0.#", "Gbps") : Fmt.Unit(bps / 1e6, "0", "Mbps"));
                 ManagementObject c = cfg.FirstOrDefault(x => S(x, "Index") == S(n, "Index"));
-                string[] ips = null;
-                try { ips = c == null ? null : c["IPAddress"] as string[]; } catch { }
+                string[] ips = c == null ? null : A(c, "IPAddress") as string[];
                 if (ips != null) s.KV(Loc.K("ip"), ips.FirstOrDefault(x => x.Contains(".")) ?? ips.FirstOrDefault());
                 if (Regex.IsMatch(name + " " + id, @"Wi-?Fi|Wireless|WLAN|802\.11", RegexOptions.IgnoreCase) && !r.Listing.Any(x => x.Order == 70))
                     r.Listing.Add(new Summary { Label = Loc.K("li_wifi"), Value = name, Order = 70 });

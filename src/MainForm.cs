@@ -122,7 +122,6 @@ namespace AtlasNebula
             overlay = new Renderer(w, scale);
             if (old != null) old.Bitmap.Dispose();
             pageWidth = w;
-            Text = Loc.T("app_name");
             UpdateScroll();
             Invalidate();
         }
