@@ -37,9 +37,10 @@ namespace AtlasNebula
         private string hover, pressed, toast;
         private DateTime toastUntil;
         private readonly Font barFont;
+        private int barRows = 1;
 
         private LiveState Live { get { return monitor == null ? null : monitor.State; } }
-        private int BarH { get { return (int)Math.Round(44 * scale); } }
+        private int BarH { get { return (int)Math.Round((9 + 35 * barRows) * scale); } }
         private float P(float v) { return v * scale; }
 
         public MainForm()
@@ -165,6 +166,7 @@ namespace AtlasNebula
             Graphics g = e.Graphics;
             Theme.Quality(g);
             g.Clear(BackColor);
+            DrawBar(g, false);
             int top = BarH - scrollBar.Value;
             if (scanning || page == null) DrawScanning(g);
             else
@@ -181,7 +183,7 @@ namespace AtlasNebula
                 hits["link"] = page.LinkRect;
                 g.Restore(gs);
             }
-            DrawBar(g);
+            DrawBar(g, true);
             if (toast != null && DateTime.Now < toastUntil) DrawToast(g);
         }
 
@@ -208,21 +210,30 @@ namespace AtlasNebula
             }
         }
 
-        /// <summary>The slim bar of actions at the top; records each control's rect.</summary>
-        private void DrawBar(Graphics g)
+        /// <summary>
+        /// The slim bar of actions at the top, in as many rows as the window's width needs; records
+        /// each control's rect. Called first without drawing, so that BarH covers every row.
+        /// </summary>
+        private void DrawBar(Graphics g, bool draw)
         {
-            int w = ClientSize.Width, h = BarH;
-            using (LinearGradientBrush bg = new LinearGradientBrush(new Rectangle(0, 0, w, h), Color.FromArgb(250, 16, 16, 44), Color.FromArgb(250, 8, 9, 26), 90f))
-                g.FillRectangle(bg, 0, 0, w, h);
-            using (Pen p = new Pen(Theme.A(Theme.Cyan, 90), 1)) g.DrawLine(p, 0, h - 1, w, h - 1);
+            int w = ClientSize.Width, h = BarH, rows = 1;
+            if (draw)
+            {
+                using (LinearGradientBrush bg = new LinearGradientBrush(new Rectangle(0, 0, w, h), Color.FromArgb(250, 16, 16, 44), Color.FromArgb(250, 8, 9, 26), 90f))
+                    g.FillRectangle(bg, 0, 0, w, h);
+                using (Pen p = new Pen(Theme.A(Theme.Cyan, 90), 1)) g.DrawLine(p, 0, h - 1, w, h - 1);
+            }
             tools.Clear();
-            float x = P(12), ph = P(26), y = (h - ph) / 2f;
+            float x = P(12), ph = P(26);
             bool ready = report != null && !scanning;
             Action<string, string, bool, bool> pill = (id, label, active, enabled) =>
             {
                 float tw = g.MeasureString(label, barFont, PointF.Empty, StringFormat.GenericTypographic).Width;
-                RectangleF r = new RectangleF(x, y, tw + P(22), ph);
+                if (x + tw + P(22) > w - scrollBar.Width) { x = P(12); rows++; }
+                RectangleF r = new RectangleF(x, P(9 + 35 * (rows - 1)), tw + P(22), ph);
                 tools[id] = r;
+                x = r.Right + P(6);
+                if (!draw) return;
                 bool hot = enabled && hover == id;
                 using (GraphicsPath gp = Theme.Round(r, ph / 2))
                 {
@@ -233,7 +244,6 @@ namespace AtlasNebula
                 }
                 using (SolidBrush tb = new SolidBrush(active ? Color.FromArgb(8, 10, 28) : enabled ? Theme.Text : Theme.Dim))
                     g.DrawString(label, barFont, tb, r.X + P(11), r.Y + (ph - barFont.GetHeight(g)) / 2f, StringFormat.GenericTypographic);
-                x = r.Right + P(6);
             };
             pill("refresh", Loc.T("btn_refresh"), false, !scanning);
             x += P(10);
@@ -246,6 +256,7 @@ namespace AtlasNebula
             pill("txt", Loc.T("btn_txt"), false, ready);
             pill("pack", Loc.T("btn_pack"), false, ready);
             pill("copy", Loc.T("btn_copy"), false, ready);
+            if (rows != barRows) { barRows = rows; UpdateScroll(); }
         }
 
         private void DrawToast(Graphics g)

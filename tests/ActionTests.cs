@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace AtlasNebula.Tests
@@ -56,6 +59,31 @@ namespace AtlasNebula.Tests
                 Assert.Equal("BERICHT", Loc.T("btn_txt"));
             }
             finally { Loc.Set(0); Loc.Save(); }
+        }
+
+        [Theory]
+        [InlineData(1280, 0, true)]
+        [InlineData(420, 4, false)]
+        public void Bar_KeepsEveryPillInTheWindow_InRowsThatTheBarCovers(int width, int lang, bool oneRow)
+        {
+            Loc.Set(lang);
+            try
+            {
+                using (MainForm f = new MainForm { Width = width })
+                using (Bitmap b = new Bitmap(width, 400))
+                using (Graphics g = Graphics.FromImage(b))
+                {
+                    const BindingFlags all = BindingFlags.NonPublic | BindingFlags.Instance;
+                    typeof(MainForm).GetMethod("OnPaint", all).Invoke(f, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, width, 400)) });
+                    var tools = (Dictionary<string, RectangleF>)typeof(MainForm).GetField("tools", all).GetValue(f);
+                    int barH = (int)typeof(MainForm).GetProperty("BarH", all).GetValue(f);
+                    Assert.Equal(7 + Loc.Labels.Length, tools.Count);
+                    Assert.All(tools.Values, r => Assert.True(r.X >= 0 && r.Right <= f.ClientSize.Width - f.Controls[0].Width, r.ToString()));
+                    Assert.Equal(barH, tools.Values.Max(r => r.Bottom) + 9, 0);
+                    Assert.Equal(oneRow, barH == 44);
+                }
+            }
+            finally { Loc.Set(0); }
         }
 
         [Fact]
