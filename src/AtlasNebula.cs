@@ -263,7 +263,7 @@ namespace AtlasNebula
             // open. A per-frame glFinish would stop the driver overlapping frames, so it
             // would measure a stop-and-go loop instead of peak sustained throughput.
             if (time >= Warmup && measureStart < 0) { GL.glFinish(); measureStart = clock.Elapsed.TotalSeconds; measureFrames = 0; }
-            if (measureStart >= 0) measureFrames++;
+            else if (measureStart >= 0) measureFrames++;
 
             // This stays 0 until the window opens, which keeps the live reading on the whole-run
             // average.

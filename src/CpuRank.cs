@@ -129,8 +129,8 @@ namespace AtlasNebula {
                 // Five digits, or four starting with '1', give a two-digit generation: "10750" →
                 // 10, "1165" → 11, "8750" → 8.
                 int gen = m.Groups[1].Value.Length == 5 || m.Groups[1].Value[0] == '1' ? int.Parse(m.Groups[1].Value.Substring(0, 2)) : int.Parse(m.Groups[1].Value.Substring(0, 1));
-                // For example "4700" → gen 4 → 2015.
-                if (m.Groups[1].Value.Length == 4 && gen < 6) return 2011 + gen;   // 2nd-5th gen
+                // For example "4700" → gen 4 → 2013.
+                if (m.Groups[1].Value.Length == 4 && gen < 6) return 2009 + gen;   // 2nd-5th gen
                 // For example gen 10 → 2019.
                 if (gen >= 6 && gen <= 12) return 2009 + gen;                      // 6th-12th gen
                 // For example "13700" → 2023.
@@ -150,10 +150,10 @@ namespace AtlasNebula {
         public static int MaxMemMts(string name) {
             if (string.IsNullOrEmpty(name)) return 0;
             // HX3D is listed before HX, and \b stops a bare "H" from matching in front of "X".
-            var q = Regex.Match(name, @"Ryzen\s*[3579]\s*(7[04]\d\d)(HS|H|U|HX3D|HX)\b");
+            var q = Regex.Match(name, @"Ryzen\s*[3579]\s*(7\d\d\d)(HS|H|U|HX3D|HX)\b");
             if (q.Success) {
                 string block = q.Groups[1].Value, suf = q.Groups[2].Value;
-                if (block[1] == '0' && block[2] == '4' && (suf == "HS" || suf == "H") && block != "7535" && block != "7735") return 5600;
+                if (block[2] == '4' && block[3] == '0' && (suf == "HS" || suf == "H") && block != "7535" && block != "7735") return 5600;
                 if (suf.StartsWith("HX") && block[2] == '4') return 5200;
             }
             // For example "i9-14900HX" → 5600. HX parts return here, before the H-only rule below.

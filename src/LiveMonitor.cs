@@ -153,12 +153,13 @@ namespace AtlasNebula {
                     CreateNoWindow = true, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WindowStyle = ProcessWindowStyle.Hidden
                 };
                 using (var p = Process.Start(psi)) {
-                    // Stdout is read to the end before waiting, so a full output pipe cannot block
-                    // the child.
-                    string txt = p.StandardOutput.ReadToEnd();
+                    // Stdout is read in the background while waiting, so a full output pipe cannot
+                    // block the child and a tool that never closes it cannot block the wait.
+                    var read = p.StandardOutput.ReadToEndAsync();
                     // After 4 s the process is killed and nothing is returned, even if output was
                     // read.
                     if (!p.WaitForExit(4000)) { try { p.Kill(); } catch { } return outList; }
+                    string txt = read.Result;
                     // Splitting on '\n' alone is enough because Trim removes the '\r'.
                     foreach (var line in txt.Split(new[] { '\n' })) {
                         var f = line.Split(new[] { ',' });
@@ -179,7 +180,7 @@ namespace AtlasNebula {
             var map = new Dictionary<string, double>();
             try {
                 using (var search = new ManagementObjectSearcher("root\\cimv2", "SELECT Name, Temperature, HighPrecisionTemperature FROM Win32_PerfFormattedData_Counters_ThermalZoneInformation")) {
-                    foreach (ManagementObject o in search.Get()) {
+                    using (var found = search.Get()) foreach (ManagementObject o in found) using (o) {
                         double t = -1;
                         // HighPrecisionTemperature is in tenths of Kelvin: 3231 → 323.1 K → 49.95
                         // °C.
@@ -200,7 +201,7 @@ namespace AtlasNebula {
             if (map.Count == 0) {
                 try {
                     using (var search = new ManagementObjectSearcher("root\\wmi", "SELECT InstanceName, CurrentTemperature FROM MSAcpi_ThermalZoneTemperature")) {
-                        foreach (ManagementObject o in search.Get()) {
+                        using (var found = search.Get()) foreach (ManagementObject o in found) using (o) {
                             // Tenths of Kelvin: 3010 → 27.85 °C.
                             double c = Convert.ToDouble(o["CurrentTemperature"]) / 10.0 - 273.15;
                             string nm = Convert.ToString(o["InstanceName"]);
@@ -289,7 +290,7 @@ namespace AtlasNebula {
                 using (var s = new ManagementObjectSearcher("root\\cimv2", "SELECT Name, PercentProcessorUtility, PercentProcessorTime, PercentProcessorPerformance, ProcessorFrequency FROM Win32_PerfFormattedData_Counters_ProcessorInformation")) {
                     var load = new Dictionary<string, double>(); var freq = new Dictionary<string, double>();
                     double total = -1;
-                    foreach (ManagementObject o in s.Get()) {
+                    using (var found = s.Get()) foreach (ManagementObject o in found) using (o) {
                         string nm = Convert.ToString(o["Name"]);
                         double pu = -1, pt = -1, pp = -1, fq = -1;
                         try { pu = Convert.ToDouble(o["PercentProcessorUtility"]); } catch { }

@@ -497,8 +497,8 @@ namespace AtlasNebula
                 Logo(g, cx, y + logoSize / 2, logoSize);
                 using (GraphicsPath titlePath = new GraphicsPath())
                 {
-                    StringFormat sf = new StringFormat(StringFormat.GenericTypographic) { Alignment = StringAlignment.Center };
-                    titlePath.AddString(Loc.T("app_title"), Theme.Brand, 0, fTitle.Size, new PointF(cx, logoBot), sf);
+                    using (StringFormat sf = new StringFormat(StringFormat.GenericTypographic) { Alignment = StringAlignment.Center })
+                        titlePath.AddString(Loc.T("app_title"), Theme.Brand, 0, fTitle.Size, new PointF(cx, logoBot), sf);
                     RectangleF tb = titlePath.GetBounds();
                     // Three outline passes run from widest and faintest to narrowest and
                     // strongest: widths 7.5, 5 and 2.5 times S, with alpha 22, 36 and 50.

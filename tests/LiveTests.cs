@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -49,6 +51,16 @@ namespace AtlasNebula.Tests
                 Assert.Contains("  E1:     100%", text);
                 Assert.Contains(Loc.T("tz_cpu") + ":", text);
                 Assert.Contains("70 °C", text);
+
+                // A GPU tool that never closes its output is killed after 4 s, and the poll goes on.
+                string tool = Path.Combine(m.Root, "nvidia-smi.exe");
+                m.File("nvidia-smi.exe", "#!/bin/sh\nexec sleep 60\n");
+                Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+                mon = new LiveMonitor(tool);
+                mon.Start();
+                for (int i = 0; i < 100 && mon.State.Updated == default(DateTime); i++) Thread.Sleep(100);
+                mon.Stop();
+                Assert.NotEqual(default(DateTime), mon.State.Updated);
             }
         }
     }

@@ -169,6 +169,13 @@ namespace AtlasNebula.Tests
                 Section o = Sec(Scan(), "sec_orig");
                 Assert.Equal(Loc.T("or_b_ok"), o.Badge);
 
+                // A 4th-gen name that the table lacks dates from its generation; a 7040-series part
+                // takes DDR5-5600, so the 4800 MT/s module runs slow.
+                m.Wmi("Win32_Processor", "Name = Intel(R) Core(TM) i7-4700HQ CPU @ 2.40GHz");
+                Assert.StartsWith("≈ 2013 ", Val(Sec(Scan(), "sec_orig"), "yr_label"));
+                m.Wmi("Win32_Processor", "Name = AMD Ryzen 7 7840HS w/ Radeon 780M Graphics");
+                Assert.Equal(Loc.T("or_ram_slow", 4800, 5600), Val(Sec(Scan(), "sec_orig"), "or_ram_speed"));
+
                 // Modules of two sizes, and no serial on a laptop: two signs of change.
                 m.Wmi("Win32_PhysicalMemory", "PartNumber = A1\nCapacity : uint64 = 8589934592\n\nPartNumber = A1\nCapacity : uint64 = 17179869184")
                  .Wmi("Win32_BIOS", "SerialNumber = To be filled by O.E.M.");

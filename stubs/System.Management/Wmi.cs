@@ -20,7 +20,7 @@ namespace System.Management
         public ManagementException(string message) : base(message) { }
     }
 
-    public class ManagementBaseObject
+    public class ManagementBaseObject : IDisposable
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         internal HashSet<string> Selected;   // null for SELECT *
@@ -35,6 +35,8 @@ namespace System.Management
                 return Values.TryGetValue(propertyName, out v) ? v : null;
             }
         }
+
+        public void Dispose() { }
     }
 
     public class ManagementObject : ManagementBaseObject { }
