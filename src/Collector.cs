@@ -22,7 +22,8 @@ namespace AtlasNebula
             try
             {
                 using (ManagementObjectSearcher s = new ManagementObjectSearcher(scope, wql))
-                    foreach (ManagementObject o in s.Get()) list.Add(o);
+                using (ManagementObjectCollection found = s.Get())
+                    foreach (ManagementObject o in found) list.Add(o);
             }
             catch { }
             return list;

@@ -153,7 +153,7 @@ namespace AtlasNebula {
             var q = Regex.Match(name, @"Ryzen\s*[3579]\s*(7\d\d\d)(HS|H|U|HX3D|HX)\b");
             if (q.Success) {
                 string block = q.Groups[1].Value, suf = q.Groups[2].Value;
-                if (block[2] == '4' && block[3] == '0' && (suf == "HS" || suf == "H") && block != "7535" && block != "7735") return 5600;
+                if (block[2] == '4' && block[3] == '0' && (suf == "HS" || suf == "H")) return 5600;
                 if (suf.StartsWith("HX") && block[2] == '4') return 5200;
             }
             // For example "i9-14900HX" → 5600. HX parts return here, before the H-only rule below.
