@@ -84,7 +84,7 @@ namespace AtlasNebula {
                         if (type == REL_CORE) {
                             // Offset 9 is EfficiencyClass, after the Flags byte at 8. GroupCount
                             // sits at 30, and the GROUP_AFFINITY array starts at 32.
-                            int flags = Marshal.ReadByte(rec, 9);        // efficiency class
+                            int efficiencyClass = Marshal.ReadByte(rec, 9);
                             int groupCount = Marshal.ReadInt16(rec, 30);
                             var ids = new List<string>();
                             // GROUP_AFFINITY is a pointer-sized mask plus four WORDs: 16 bytes on
@@ -99,7 +99,7 @@ namespace AtlasNebula {
                                     if ((mask & (1UL << i)) != 0) ids.Add(grp + "," + i);
                                 }
                             }
-                            records.Add(new KeyValuePair<int, List<string>>(flags, ids));
+                            records.Add(new KeyValuePair<int, List<string>>(efficiencyClass, ids));
                         }
                         // Records vary in length, so the cursor advances by each record's own
                         // Size.
@@ -217,9 +217,9 @@ namespace AtlasNebula {
         public static string ZoneLabel(string name) {
             // name must not be null.
             var u = name.ToUpperInvariant();
-            int bs = u.LastIndexOf('.');                          // \\_SB_.PC00.TZ0_0 → TZ0_0
+            int dot = u.LastIndexOf('.');                         // \\_SB_.PC00.TZ0_0 → TZ0_0
             // For example "\\_SB_.PC00.TZ0_0" → "TZ0", used only by the generic label.
-            string tail = (bs >= 0 ? u.Substring(bs + 1) : u).Replace("_0", "").Trim('_', '\\');
+            string tail = (dot >= 0 ? u.Substring(dot + 1) : u).Replace("_0", "").Trim('_', '\\');
             // Tests run against the whole name in this order, so a name with both CPU and GFX gets
             // the CPU label.
             if (u.Contains("CPU") || u.Contains("PROC")) return Loc.K("tz_cpu");

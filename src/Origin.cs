@@ -79,8 +79,8 @@ namespace AtlasNebula {
         if (retail) chk("or_disk_retail", Loc.K("or_disk_retail_v", d.Name), Level.Info);
       }
       // True only when there is no disk data at all.
-      bool uniformDisks = r.EvDisks.Count == 0;
-      if (uniformDisks) s.KV(Loc.K("or_disk"), Loc.K(r.IsAdmin ? "or_disk_nodata" : "or_disk_nodata_admin"), Level.Info);
+      bool noDiskData = r.EvDisks.Count == 0;
+      if (noDiskData) s.KV(Loc.K("or_disk"), Loc.K(r.IsAdmin ? "or_disk_nodata" : "or_disk_nodata_admin"), Level.Info);
 
       // RAM
       List<EvMod> mods = r.EvMods;
@@ -110,7 +110,7 @@ namespace AtlasNebula {
 
       // Without any levelled check the section is dropped and nothing is added to the summaries.
       if (checks == 0) return null;
-      bool uncertain = uniformDisks && warns == 0;
+      bool uncertain = noDiskData && warns == 0;
       // No disk data and no warnings gives Info. Otherwise no warnings is Good, one is Info, two
       // or more is Warn.
       Level lvl = uncertain ? Level.Info : warns == 0 ? Level.Good : warns >= 2 ? Level.Warn : Level.Info;

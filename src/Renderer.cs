@@ -695,9 +695,8 @@ namespace AtlasNebula
             // Two-column rows are taller to fit the cell frame.
             int columns = textW > P(520) ? 2 : 1;
             float rowH = columns == 2 ? P(46) : P(37);
-            float padTop = P(24);
-            // padTop is used as the gutter between the two summary columns.
-            float cellW = (textW - padTop * (columns - 1)) / columns;
+            float gutter = P(24);
+            float cellW = (textW - gutter * (columns - 1)) / columns;
             // 行数は項目の多い側の列で決める。
             int rows = (items.Count + columns - 1) / columns;
             // Example: 7 summaries in 2 columns give (7 + 1) / 2 = 4 rows.
@@ -719,7 +718,7 @@ namespace AtlasNebula
                     // Two-column order runs row by row: items 0 and 1 share the first row.
                     int lane = columns == 2 ? i % 2 : 0;
                     int row = columns == 2 ? i / 2 : i;
-                    float sx = textX + lane * (cellW + padTop);
+                    float sx = textX + lane * (cellW + gutter);
                     float sy = colTop + row * rowH;
                     Color accent = s.Level == Level.Info || s.Level == Level.None ? Theme.Cyan : Theme.Of(s.Level);
                     if (columns == 2)
@@ -927,13 +926,13 @@ namespace AtlasNebula
                         // The label column is 43% of the width and the value gets the rest less an
                         // 8 gutter. The row is as tall as the taller wrapped side.
                         float kw = iw * 0.43f, vw = iw - kw - P(8);
-                        float th2 = g.MeasureString(row.Label, fLabel, new SizeF(kw, 4000), wrap).Height;
+                        float kh = g.MeasureString(row.Label, fLabel, new SizeF(kw, 4000), wrap).Height;
                         float vh = g.MeasureString(row.Value, fValue, new SizeF(vw, 4000), wrap).Height;
-                        float rh = Math.Max(th2, vh);
+                        float rh = Math.Max(kh, vh);
                         if (draw)
                         {
                             using (SolidBrush kb = new SolidBrush(Theme.Muted))
-                                g.DrawString(row.Label, fLabel, kb, new RectangleF(ix, cy + P(0.5f), kw, th2 * 1.6f), wrap);
+                                g.DrawString(row.Label, fLabel, kb, new RectangleF(ix, cy + P(0.5f), kw, kh * 1.6f), wrap);
                             Color vc = row.Level == Level.Info || row.Level == Level.None ? Theme.Text : Theme.Of(row.Level);
                             using (SolidBrush vb = new SolidBrush(vc))
                                 g.DrawString(row.Value, fValue, vb, new RectangleF(ix + kw + P(8), cy, vw, vh + 2), wrap);
@@ -963,13 +962,13 @@ namespace AtlasNebula
                             else
                             {
                                 // 幅が足りないときは割合の幅を抑え、名前と割合を省略記号で詰める
-                                float pctH = System.Math.Min(pw, iw * 0.62f);
+                                float pctW = System.Math.Min(pw, iw * 0.62f);
                                 // The value may take at most 62% of the width; the label gets what
                                 // is left, less 10.
                                 using (SolidBrush lb = new SolidBrush(Theme.Muted))
-                                    g.DrawString(row.Label, fLabel, lb, new RectangleF(ix, cy, iw - pctH - P(10), lh * 1.6f), one);
+                                    g.DrawString(row.Label, fLabel, lb, new RectangleF(ix, cy, iw - pctW - P(10), lh * 1.6f), one);
                                 using (SolidBrush vb = new SolidBrush(pc))
-                                    g.DrawString(pct, fValue, vb, new RectangleF(ix + iw - pctH, cy - P(0.5f), pctH + P(1), lh * 1.6f), one);
+                                    g.DrawString(pct, fValue, vb, new RectangleF(ix + iw - pctW, cy - P(0.5f), pctW + P(1), lh * 1.6f), one);
                             }
                             BarGfx(g, new RectangleF(ix, cy + lh + P(6), iw, P(8)), row.Percent, row.Level);
                         }
@@ -999,16 +998,16 @@ namespace AtlasNebula
                 case RowKind.Note:
                     {
                         float maxW = iw - P(14);
-                        float nh2 = g.MeasureString(row.Label, fNote, new SizeF(maxW, 4000), wrap).Height;
+                        float nh = g.MeasureString(row.Label, fNote, new SizeF(maxW, 4000), wrap).Height;
                         if (draw)
                         {
                             Color accent = row.Level == Level.None ? Theme.Violet : Theme.Of(row.Level);
                             using (SolidBrush ab = new SolidBrush(Theme.A(accent, 200)))
-                                g.FillRectangle(ab, ix, cy + P(1), P(3), nh2);
+                                g.FillRectangle(ab, ix, cy + P(1), P(3), nh);
                             using (SolidBrush nb = new SolidBrush(row.Level == Level.Bad ? Theme.Red : Theme.Muted))
-                                g.DrawString(row.Label, fNote, nb, new RectangleF(ix + P(12), cy, maxW, nh2 + 2), wrap);
+                                g.DrawString(row.Label, fNote, nb, new RectangleF(ix + P(12), cy, maxW, nh + 2), wrap);
                         }
-                        cy += nh2 + P(9);
+                        cy += nh + P(9);
                         break;
                     }
             }
@@ -1381,9 +1380,9 @@ namespace AtlasNebula
             RectangleF gauge = new RectangleF(r.X + pad, r.Y + (wide ? (bodyH - gd) / 2f : P(8)), gd, gd);
             // The gauge shows live throughput during download and upload, a dash (−1) during ping,
             // and the final download figure otherwise.
-            double g1 = st.Running && (st.Phase == SpeedPhase.Download || st.Phase == SpeedPhase.Upload) ? st.LiveMbps : (st.Running ? -1 : st.DownMbps);
+            double gaugeMbps = st.Running && (st.Phase == SpeedPhase.Download || st.Phase == SpeedPhase.Upload) ? st.LiveMbps : (st.Running ? -1 : st.DownMbps);
             Color pc = st.Running && st.Phase == SpeedPhase.Upload ? Theme.Pink : Theme.Cyan;
-            Gauge(g, gauge, g1, pc, st.Running && st.Phase == SpeedPhase.Ping);
+            Gauge(g, gauge, gaugeMbps, pc, st.Running && st.Phase == SpeedPhase.Ping);
 
             // 開始／停止は右端
             string goLabel = st.Running ? Loc.T("sp_stop") : st.HasResult || st.Phase == SpeedPhase.Error ? Loc.T("sp_again") : Loc.T("sp_start");

@@ -106,16 +106,16 @@ namespace AtlasNebula
                 if (st.Cancel) return;
 
                 st.Phase = SpeedPhase.Download; st.Progress = 0; st.LiveMbps = 0; changed();
-                double loaded;
-                double down = Measure(st, changed, false, out loaded);
+                double loadedDown;
+                double down = Measure(st, changed, false, out loadedDown);
                 if (st.Cancel) return;
-                st.DownMbps = down; st.LoadedDownMs = loaded;
+                st.DownMbps = down; st.LoadedDownMs = loadedDown;
 
                 st.Phase = SpeedPhase.Upload; st.Progress = 0; st.LiveMbps = 0; changed();
-                double up0;
-                double up = Measure(st, changed, true, out up0);
+                double loadedUp;
+                double up = Measure(st, changed, true, out loadedUp);
                 if (st.Cancel) return;
-                st.UpMbps = up; st.LoadedUpMs = up0;
+                st.UpMbps = up; st.LoadedUpMs = loadedUp;
 
                 st.Phase = SpeedPhase.Done; st.When = DateTime.Now;
             }
@@ -365,7 +365,7 @@ namespace AtlasNebula
 
             // MAIN measurement: the rate is sampled over ~0.25s deltas; samples after the
             // first seconds are kept and averaged with the outliers trimmed.
-            var done = new List<double>();      // 0.25s-window Mbps after the skipped start
+            var samples = new List<double>();   // 0.25s-window Mbps after the skipped start
             var hi = new Queue<KeyValuePair<double, long>>();
             long aMark = 0; double aT = 0;      // current 0.25s window
             double adjT = 0, ramp = 0;          // last stream adjustment, previous averaged rate
@@ -389,7 +389,7 @@ namespace AtlasNebula
                     double wmbps = (b - aMark) * 8.0 / 1e6 / (t - aT);
                     // Samples from the first Skip seconds are ramp-up and only feed the stream
                     // adjustment.
-                    if (t > Skip) done.Add(wmbps);
+                    if (t > Skip) samples.Add(wmbps);
                     recent.Add(wmbps);
                     aMark = b; aT = t;
                 }
@@ -411,7 +411,7 @@ namespace AtlasNebula
                             st.Streams = streams;
                             // Samples taken with fewer streams are dropped, so the result reflects
                             // the final stream count.
-                            done.Clear();
+                            samples.Clear();
                         }
                         ramp = mbps;
                     }
@@ -437,9 +437,9 @@ namespace AtlasNebula
             lock (loaded) loadedMs = Median(loaded);
 
             // Four or more samples use the trimmed mean, and fewer use the plain mean.
-            double rate = done.Count >= 4 ? TrimmedMean(done) : done.Count > 0 ? done.Average() : 0;
+            double rate = samples.Count >= 4 ? TrimmedMean(samples) : samples.Count > 0 ? samples.Average() : 0;
             // no samples: total bytes / transfer time
-            if (done.Count == 0)
+            if (samples.Count == 0)
             {
                 double secs = Math.Min(sw.Elapsed.TotalSeconds, seconds);
                 // For example, 125,000,000 bytes over 10 s gives 100 Mbps.
