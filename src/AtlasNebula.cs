@@ -278,9 +278,8 @@ namespace AtlasNebula
                 Text = stress ? Loc.T("gpu_stress_title", Fmt0(liveFps), ts)
                               : Loc.T("gpu_title", Fmt0(liveFps));
                 if (Fps != null) Fps(liveFps);
-                // 20 s equals Warmup plus Measure, so the bar fills as the benchmark finishes. In
-                // stress mode it stays full after that.
-                if (Progress != null) Progress(Math.Min(1.0, time / 20.0));
+                // The bar fills as the benchmark finishes. In stress mode it stays full after that.
+                if (Progress != null) Progress(Math.Min(1.0, time / (Warmup + Measure)));
             }
 
             if (!stress && within >= Measure)

@@ -42,9 +42,7 @@ namespace AtlasNebula
 
         /// <summary>
         /// These markers sit in the Unicode Private Use Area, which has no standard meaning, so
-        /// they don't clash with letters, punctuation or CJK text in the table. K, N and Dt write
-        /// the same characters as literals rather than through these constants. Changing a value
-        /// here means changing those literals too.
+        /// they don't clash with letters, punctuation or CJK text in the table.
         /// </summary>
         private const char KS = '\uE000';
         private const char NS = '\uE001';
@@ -153,24 +151,24 @@ namespace AtlasNebula
             // KE. Example: K("of", 3, 10) yields KS "of" AS "3" AS "10" KE, which X renders in
             // fr-FR as "3 sur 10". The key must contain neither AS nor KE.
             StringBuilder sb = new StringBuilder();
-            sb.Append('\uE000').Append(key);
+            sb.Append(KS).Append(key);
             // A null argument becomes an empty string. Any other argument becomes text through its
             // own ToString, which formats numbers with the thread's culture. Wrap a number in N to
             // have it formatted with Culture at display time. Marker strings from K, N and Dt can
             // be arguments and Parse keeps them whole, but a plain argument containing AS or KE
             // would split the argument list or end it early.
-            foreach (object a in args) sb.Append('\uE003').Append(a == null ? "" : a.ToString());
+            foreach (object a in args) sb.Append(AS).Append(a == null ? "" : a.ToString());
             // KE closes the marker even when there are no arguments, so Parse knows where the key
             // ends.
-            sb.Append('\uE004');
+            sb.Append(KE);
             return sb.ToString();
         }
 
         // \uE001fmt\uE002value\uE001 — always Inv to serialize; Parse renders with Culture
-        public static string N(double v, string fmt = "#,0") { return "\uE001" + fmt + "\uE002" + v.ToString("R", Inv) + "\uE001"; }
+        public static string N(double v, string fmt = "#,0") { return NS + fmt + NSEP + v.ToString("R", Inv) + NS; }
 
         // \uE005yyyy-MM-dd\uE005
-        public static string Dt(DateTime d) { return "\uE005" + d.ToString("yyyy-MM-dd", Inv) + "\uE005"; }
+        public static string Dt(DateTime d) { return DS + d.ToString("yyyy-MM-dd", Inv) + DS; }
 
         /// <summary>
         /// Looks up a translation and fills {0}, {1} and so on from args through string.Format. T

@@ -1752,7 +1752,7 @@ namespace AtlasNebula
             // The rect is recorded even without a backdrop image.
             cardRects.Add(r);
             if (glassSrc == null) return;
-            using (GraphicsPath gp = Theme.Round(r, P(18)))
+            using (GraphicsPath gp = Theme.Round(r, CardRadius(S)))
             {
                 GraphicsState q = g.Save();
                 g.SetClip(gp);
@@ -1766,7 +1766,7 @@ namespace AtlasNebula
         /// <summary>カードの背景と縁。</summary>
         private void CardBg(Graphics g, RectangleF r, bool hero)
         {
-            float radius = P(18);
+            float radius = CardRadius(S);
             // Every drawn card adds its rect, in drawing order.
             cardRects.Add(r);
             // 背後のガラス像の同じ位置を敷く。

@@ -344,7 +344,7 @@ namespace AtlasNebula
                     t.Start();
                 }
             };
-            addStreams(3);
+            addStreams(StartStreams);
             st.Streams = streams;
 
             // latency probe under load (separate thread, its own connections)
