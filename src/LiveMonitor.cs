@@ -162,8 +162,7 @@ namespace AtlasNebula {
                     string txt = read.Result;
                     // Splitting on '\n' alone is enough because Trim removes the '\r'.
                     foreach (var line in txt.Split(new[] { '\n' })) {
-                        var f = line.Split(new[] { ',' });
-                        var tr = f.Select(x => x.Trim()).ToArray();
+                        var tr = line.Split(new[] { ',' }).Select(x => x.Trim()).ToArray();
                         // Skips the trailing blank line and any row with fewer than eight fields.
                         if (tr.Length < 8 || string.IsNullOrEmpty(tr[0])) continue;
                         // Invariant culture matches nvidia-smi's '.' decimals. Text such as

@@ -962,7 +962,7 @@ namespace AtlasNebula
                             else
                             {
                                 // 幅が足りないときは割合の幅を抑え、名前と割合を省略記号で詰める
-                                float pctW = System.Math.Min(pw, iw * 0.62f);
+                                float pctW = Math.Min(pw, iw * 0.62f);
                                 // The value may take at most 62% of the width; the label gets what
                                 // is left, less 10.
                                 using (SolidBrush lb = new SolidBrush(Theme.Muted))
@@ -1336,7 +1336,7 @@ namespace AtlasNebula
                 note = st.GpuStressFps > 0 ? Loc.T("b_gpu_live", Loc.Num(st.GpuStressFps, st.GpuStressFps < 100 ? "0.0" : "0")) : Loc.T("b_stress_note");
                 nc = Theme.Amber;
             }
-            else note = interactive ? Loc.T("b_note") : Loc.T("b_note");
+            else note = Loc.T("b_note");
             using (SolidBrush nb = new SolidBrush(nc))
                 g.DrawString(note, fNote, nb, new RectangleF(cx, yy, cw, r.Bottom - yy - P(8)), wrap);
         }

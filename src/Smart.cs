@@ -303,8 +303,8 @@ namespace AtlasNebula
             IntPtr outp = Marshal.AllocHGlobal(528);
             try
             {
-                var zero = new byte[33]; Marshal.Copy(zero, 0, inp, 33);
-                var zo = new byte[528]; Marshal.Copy(zo, 0, outp, 528);
+                Marshal.Copy(new byte[33], 0, inp, 33);
+                Marshal.Copy(new byte[528], 0, outp, 528);
                 Marshal.WriteInt32(inp, 0, 512); // cBufferSize
                 Marshal.WriteByte(inp, 4, feature);
                 Marshal.WriteByte(inp, 5, 1);

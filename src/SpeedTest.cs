@@ -353,7 +353,7 @@ namespace AtlasNebula
             {
                 // Waits for the streams to get going before measuring latency.
                 Thread.Sleep(1500);
-                while (!stop && !st.Cancel && sw.Elapsed.TotalSeconds < (seconds))
+                while (!stop && !st.Cancel && sw.Elapsed.TotalSeconds < seconds)
                 {
                     // Uses its own group so probes don't queue behind transfer connections.
                     double ms = Probe("loaded-" + group);
