@@ -1,10 +1,3 @@
-using System.Drawing.Drawing2D;
-using System.Drawing.Imaging;
-using System.Management;
-using System.Net.NetworkInformation;
-using System.Windows.Forms;
-using Microsoft.Win32;
-
 namespace AtlasNebula
 {
     /// <summary>
